@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using Velvetro.COMMON.Core;
+using Velvetro.DataAccess.OutInterface;
+using Velvetro.DataAccess.DbConnection;
+using Velvetro.COMMON.Core.Const;
+using Velvetro.COMMON.Core.Data;
+
+namespace Velvetro.DataAccess.Common
+{
+    public partial class DACommon : IDACommon, ICRUD, IExistField, ISort
+    {
+        #region 公用方法 SimpleNew
+
+        /// <summary>
+        /// Inserts one record described by a JSON request and returns its ID. A missing or empty ID
+        /// field is filled with a new GUID before the save.
+        /// </summary>
+        public string SimpleNew(string data)
+        {
+            CheckSafe.Validate(data);
+            dynamic d = JSSerialize.Deserialize<dynamic>(data);
+            string tabelName = "" + d["TableName"];
+            tabelName = GetTableName(tabelName);
+
+            dynamic fieldsObject = d["Fields"];
+
+            string key = "FID";
+            //设定ID
+            if (d.ContainsKey("IDField"))
+            {
+                key = d["IDField"] + "";
+            }
+            // The ID field defaults to "FID" unless the request names another through IDField.
+            if (!fieldsObject.ContainsKey(key))
+            {
+                fieldsObject.Add(key, Guid.NewGuid() + "");
+            }
+            else
+            {
+                if (fieldsObject[key] == "")
+                {
+                    fieldsObject[key] = Guid.NewGuid() + "";
+                }
+            }
+
+
+            Dictionary<string, string> existField = null;
+            if (d.ContainsKey("FnFields"))
+            {
+                // FnFields and MaxCodeFields are comma-separated names. Each named field is taken
+                // out of the column set and passed on separately. A repeated name makes
+                // Dictionary.Add throw.
+                string[] vals = ("" + d["FnFields"]).Split(',');
+                existField = new Dictionary<string, string>();
+                for (int i = 0; i < vals.Length; i++)
+                {
+                    existField.Add(vals[i], fieldsObject[vals[i]] + "");
+                    fieldsObject.Remove(vals[i]);
+                }
+            }
+            Dictionary<string, string> codeField = null;
+            if (d.ContainsKey("MaxCodeFields"))
+            {
+                string[] vals = ("" + d["MaxCodeFields"]).Split(',');
+                codeField = new Dictionary<string, string>();
+                for (int i = 0; i < vals.Length; i++)
+                {
+                    codeField.Add(vals[i], fieldsObject[vals[i]] + "");
+                    fieldsObject.Remove(vals[i]);
+                }
+            }
+            string newId = SimpleNew(tabelName, fieldsObject, existField, codeField);
+            // When the inner SimpleNew returns null, the ID already held in the fields is returned
+            // instead.
+            return newId ?? ("" + fieldsObject[key]);
+            #endregion
+        }
+    }
+}
