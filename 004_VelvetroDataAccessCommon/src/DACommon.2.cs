@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using Velvetro.COMMON.Core;
 using Velvetro.DataAccess.OutInterface;
-using Velvetro.DataAccess.DbConnection;
-using Velvetro.COMMON.Core.Const;
-using Velvetro.COMMON.Core.Data;
 
 namespace Velvetro.DataAccess.Common
 {

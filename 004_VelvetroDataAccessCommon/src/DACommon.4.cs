@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using Velvetro.COMMON.Core;
-using Velvetro.COMMON.Core.Utility;
 using Velvetro.DataAccess.OutInterface;
 using System.Data;
 

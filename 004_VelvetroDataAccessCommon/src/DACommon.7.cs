@@ -78,7 +78,7 @@ namespace Velvetro.DataAccess.Common
                 {
                     Field = dic["Field"] + "",
                     Value = dic["Value"] + "",
-                    COperator = CompareOperator.LeftLike
+                    COperator = CompareOperator.StartWith
                 };
             }
 

@@ -37,7 +37,7 @@ namespace Velvetro.DataAccess.Common
                 tc = new SimpleCondition();
                 tc.Field = tc1["Field"] + "";
                 tc.Value = tc1["Value"] + "";
-                tc.COperator = CompareOperator.LikeRight;
+                tc.COperator = CompareOperator.StartWith;
             }
             DataTable final1 = GetPagingDataByCondition(tableName, ht, sc, selectFields, orderFields, paging, tc);
             if (dic.ContainsKey("ColNameToUpper") && Convert.ToBoolean(dic["ColNameToUpper"]))

@@ -8,7 +8,7 @@ namespace Velvetro.DataAccess.Common
     using System.Data.Common;
     using System.Linq;
 
-    public class DACommon : IDACommon, ICRUD, IExistField, ISort
+    public partial class DACommon : IDACommon, ICRUD, IExistField, ISort
     {
         private DbUtility DB;
         private DbProviderType _DBProviderType;

@@ -89,7 +89,7 @@ namespace Velvetro.DataAccess.Common
             String sql = "";            
             foreach (ComplexModel condition in listCondition)
             {
-                var joinOperator = condition.JOperator == JoinOperator.And ? "and" : "or";                
+                var joinOperator = condition.JOperator == JoinOperator.AND ? "and" : "or";                
 
                 if (condition.Group != null && condition.Group.Count > 0)
                 {
@@ -118,10 +118,10 @@ namespace Velvetro.DataAccess.Common
             string betweenEnd = null;
             switch (condition.COperator)
             {                
-                case CompareOperator.Equal:
+                case CompareOperator.Equals:
                     sql =string.Format(" {0} {1} {2}{0} ", condition.Field, "=", ParameterPrefix);
                     break;
-                case CompareOperator.NotEqual:
+                case CompareOperator.NotEqualTo:
                     sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "!=", ParameterPrefix);
                     break;
                 case CompareOperator.GreaterThan:
@@ -130,33 +130,33 @@ namespace Velvetro.DataAccess.Common
                 case CompareOperator.LessThan:
                     sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "<", ParameterPrefix);
                     break;
-                case CompareOperator.GreaterEqual:
+                case CompareOperator.GreaterThanOrEqualTo:
                     sql = string.Format(" {0} {1} {2}{0} ", condition.Field, ">=", ParameterPrefix);
                     break;
-                case CompareOperator.LessEqual:
+                case CompareOperator.LessThanOrEqualTo:
                     sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "<=", ParameterPrefix);
                     break;
-                case CompareOperator.Contains:
+                case CompareOperator.Like:
                     sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "like", ParameterPrefix);
                     condition.Value = "%" + condition.Value + "%";
                     break;
-                case CompareOperator.ContainsFirst:
+                case CompareOperator.StartWith:
                     sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "like", ParameterPrefix);
                     condition.Value = condition.Value + "%";
                     break;
-                case CompareOperator.ContainsTail:
+                case CompareOperator.EndWith:
                     sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "like", ParameterPrefix);
                     condition.Value = "%" + condition.Value;
                     break;
                 case CompareOperator.In:
                     sql = string.Format(" {0} {1} ({2}{0}) ", condition.Field, "in", ParameterPrefix);
-                    condition.Value = condition.Value.GetInFormatIDs(',',false);
+                    condition.Value = VelvetroIDsHelper.GetInFormatIDs(condition.Value, ',', false);
                     break;
                 case CompareOperator.NotIn:
                     sql = string.Format(" {0} {1} ({2}{0}) ", condition.Field, "not in", ParameterPrefix);
-                    condition.Value = condition.Value.GetInFormatIDs(',',false);
+                    condition.Value = VelvetroIDsHelper.GetInFormatIDs(condition.Value, ',', false);
                     break;
-                case CompareOperator.Between:
+                case CompareOperator.BetweenAnd:
                     sql =string.Format(" {0} {1} {2}{0} and {2}{0}_end ", condition.Field, "between", ParameterPrefix);
                     betweenEnd = condition.Value.Split(',')[1];
                     condition.Value = condition.Value.Split(',')[0];

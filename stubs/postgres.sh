@@ -1,0 +1,25 @@
+#!/usr/bin/env bash
+# Stand-in for the SQL Server / Oracle database the library targets: a local PostgreSQL
+# (Debian's package) that the tests and the example site reach through Npgsql.
+# Starts the cluster if it is down, creates the role and database that the config files
+# point at, the implicit text-to-integer cast, and loads the library's schema.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+DB=velvetro
+psql_admin() { su postgres -c "psql -v ON_ERROR_STOP=1 -qtA $*"; }
+
+if ! pg_lsclusters -h | grep -q online; then
+    cluster=$(pg_lsclusters -h | head -n 1)
+    pg_ctlcluster $(echo "$cluster" | cut -d' ' -f1) $(echo "$cluster" | cut -d' ' -f2) start
+fi
+
+if [ -z "$(psql_admin "-c \"select 1 from pg_roles where rolname='$DB'\"")" ]; then
+    psql_admin "-c \"create role $DB login password '$DB'\""
+fi
+if [ -z "$(psql_admin "-c \"select 1 from pg_database where datname='$DB'\"")" ]; then
+    psql_admin "-c \"create database $DB owner $DB\""
+    # SQL Server and Oracle convert text values for integer columns; this cast does it here.
+    psql_admin "-d $DB -c \"create cast (text as integer) with inout as implicit\""
+    PGPASSWORD=$DB psql -h localhost -U $DB -d $DB -v ON_ERROR_STOP=1 -q -f 004_VelvetroDataAccessCommon/schema.sql
+fi
+echo "PostgreSQL ready: database $DB on localhost:5432"
