@@ -29,7 +29,7 @@ namespace Velvetro.COMMON.Core
         private static string GetSingleFirstLetter(string str)
         {
             byte[] array = new byte[2];
-            array = System.Text.Encoding.Default.GetBytes(str);
+            array = System.Text.Encoding.GetEncoding("GB2312").GetBytes(str);
             try
             {
                 int i = array[0] * 256 + array[1];

@@ -133,6 +133,7 @@ namespace Velvetro.COMMON.Core
                     catch (Exception ex)
                     {
                         velvetro.errors = ex.Message;
+                        strResult = JSSerialize.Serialize(velvetro);
                     }
 
                 }

@@ -46,7 +46,7 @@ namespace Velvetro.COMMON.Core
                     str.WriteLine("日志编号：" + log.LogID);
                     str.WriteLine("功能模块名：" + log.ModuleName);
                     str.WriteLine("类名：" + log.ClassName);
-                    str.WriteLine("方法名：" + log.ModuleName);
+                    str.WriteLine("方法名：" + log.MethodName);
                     str.WriteLine("参数：" + log.ParametersToString);
                     str.WriteLine("方法注释：" + log.MethodRemark);
                     str.WriteLine("描述：" + log.Description);

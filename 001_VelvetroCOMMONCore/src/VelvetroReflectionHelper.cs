@@ -22,12 +22,9 @@ namespace Velvetro.COMMON.Core
         public static Assembly GetAssemblyFromBin(string dllName)
         {
 
-            // The path is built from CodegenDir, the dynamic compilation folder, not from bin.
-            var storage = HttpRuntime.CodegenDir;  //为ASP.NET页和资源的动态编译分配磁盘位置。
+            var storage = HttpRuntime.BinDirectory;  //网站的bin文件夹
 
-            // Plain concatenation, so the result is only a valid path when CodegenDir ends with a
-            // separator.
-            string filePathName = storage + dllName;
+            string filePathName = Path.Combine(storage, dllName);
             if (!File.Exists(filePathName))
             {
                 throw new Exception("dll文件【" + dllName + "】不存在");

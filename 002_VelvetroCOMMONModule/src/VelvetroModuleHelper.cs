@@ -111,9 +111,7 @@ namespace Velvetro.COMMON.Module
             if (_DACommonHelper == null)
             {
                 // Writes the default table-mapping name back into the public property when it is
-                // empty or null. This has an order effect: if dbHelper is first built after this
-                // line has run, it gets the filled-in name. If dbHelper is built first, it gets
-                // whatever MappingTableName held then, which may be null.
+                // empty or null; GetDBHelper does the same.
                 MappingTableName = string.IsNullOrEmpty(MappingTableName) ? _defaultTableMappingName : MappingTableName;
                 _DACommonHelper = new DACommon(DB, MappingTableName);
                 // This is a single copy at construction time. Assigning SQLMapFullPath later does
@@ -173,9 +171,9 @@ namespace Velvetro.COMMON.Module
         {
             if (_dbHelper == null)
             {
-                // Receives MappingTableName as it stands now. It receives the default table name
-                // only if DACommonHelper has already been built, because only GetDACommonHelper
-                // fills that default in.
+                // Receives MappingTableName as it stands now, with the default table name filled
+                // in when it is empty or null, as GetDACommonHelper does.
+                MappingTableName = string.IsNullOrEmpty(MappingTableName) ? _defaultTableMappingName : MappingTableName;
                 _dbHelper = new DBHelper(DB, ParameterPrefix, MappingTableName);
             }
             return _dbHelper;
@@ -551,8 +549,8 @@ namespace Velvetro.COMMON.Module
         ///<returns>符合条件的DataTable结果集</returns>
         public DataTable GetByComplexCondition(string data, PagingCondition paging = null)
         {
-            // This call goes through dbHelper, not DACommonHelper. It therefore uses the parameter
-            // prefix and the MappingTableName captured when dbHelper was first built.
+            // This call goes through dbHelper, not DACommonHelper, with the parameter prefix and
+            // the MappingTableName captured when dbHelper was first built.
             return dbHelper.GetByComplexCondition(data, paging);
         }
 

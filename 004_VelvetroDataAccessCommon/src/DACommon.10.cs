@@ -113,6 +113,11 @@ namespace Velvetro.DataAccess.Common
             }
 
             //如果不需要分页，则正常处理
+            sql = string.Format("select {0} from {1}", selectFields, tableName) + sql;
+            if (!string.IsNullOrEmpty(orderFields))
+            {
+                sql += " order by " + orderFields;
+            }
             return DB.ExecuteDataTable(sql, dbParameterList);
         }
 

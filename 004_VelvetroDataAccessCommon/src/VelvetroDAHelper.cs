@@ -13,12 +13,13 @@ namespace Velvetro.DataAccess.Common
         {
             foreach (var field in dateTimeFields)
             {
-                // Names must match exactly, case included. Only the first match is retyped, and
-                // names absent from the list are skipped.
+                // Names must match exactly, case included. Only the first match is retyped, its
+                // text value converted to a date, and names absent from the list are skipped.
                 var dbParam = listDbParameters.FirstOrDefault(c => c.ParameterName == field);
                 if (dbParam != null)
                 {
                     dbParam.DbType = DbType.DateTime;
+                    dbParam.Value = Convert.ToDateTime(dbParam.Value);
                 }
             }
         }
