@@ -128,7 +128,7 @@ namespace Velvetro.Tests
             Assert.Equal(typeof(int), nullable.Columns["Count"].DataType);
             Assert.Equal(DBNull.Value, nullable.Rows[0]["Count"]);
             Assert.Equal(2, nullable.Rows[1]["Count"]);
-            Assert.Equal(0, LinqToDataTable.ToDataTable<Row>(null).Columns.Count);
+            Assert.Empty(LinqToDataTable.ToDataTable<Row>(null).Columns);
         }
 
         [Fact]
