@@ -2,7 +2,9 @@
 # Stand-in for the SQL Server / Oracle database the library targets: a local PostgreSQL
 # (Debian's package) that the tests and the example site reach through Npgsql.
 # Starts the cluster if it is down, creates the role and database that the config files
-# point at, the implicit text-to-integer cast, and loads the library's schema.
+# point at, and loads the library's schema. SQL Server and Oracle convert text values for
+# numeric and date columns; implicit casts from text do it here, created when missing on
+# every run, so a database left from an earlier run gets them too.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 DB=velvetro
@@ -18,8 +20,11 @@ if [ -z "$(psql_admin "-c \"select 1 from pg_roles where rolname='$DB'\"")" ]; t
 fi
 if [ -z "$(psql_admin "-c \"select 1 from pg_database where datname='$DB'\"")" ]; then
     psql_admin "-c \"create database $DB owner $DB\""
-    # SQL Server and Oracle convert text values for integer columns; this cast does it here.
-    psql_admin "-d $DB -c \"create cast (text as integer) with inout as implicit\""
     PGPASSWORD=$DB psql -h localhost -U $DB -d $DB -v ON_ERROR_STOP=1 -q -f 004_VelvetroDataAccessCommon/schema.sql
 fi
+for type in integer numeric date timestamp; do
+    if [ -z "$(psql_admin "-d $DB -c \"select 1 from pg_cast where castsource='text'::regtype and casttarget='$type'::regtype\"")" ]; then
+        psql_admin "-d $DB -c \"create cast (text as $type) with inout as implicit\""
+    fi
+done
 echo "PostgreSQL ready: database $DB on localhost:5432"

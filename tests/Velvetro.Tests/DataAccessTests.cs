@@ -17,6 +17,10 @@ namespace Velvetro.Tests
             public string FName { get; set; }
 
             public int? FCount { get; set; }
+
+            public decimal? FPrice { get; set; }
+
+            public DateTime? FSold { get; set; }
         }
 
         public class EntityRow
@@ -28,6 +32,10 @@ namespace Velvetro.Tests
 
             public int? FCount { get; set; }
 
+            public decimal? FPrice { get; set; }
+
+            public DateTime? FSold { get; set; }
+
             public string FAbsent { get; set; } = "default";
         }
 
@@ -36,15 +44,17 @@ namespace Velvetro.Tests
         {
             var module = new TestModule();
             module.DB.ExecuteNonQuery("drop table if exists TEntity");
-            module.DB.ExecuteNonQuery("create table TEntity (FID varchar(36), FName varchar(50), FCount int)");
+            module.DB.ExecuteNonQuery("create table TEntity (FID varchar(36), FName varchar(50), FCount int, FPrice numeric(8,2), FSold date)");
 
-            module.dbHelper.New(new TEntity { FID = "1", FName = "One", FCount = 5 });
+            module.dbHelper.New(new TEntity { FID = "1", FName = "One", FCount = 5, FPrice = 9.5m, FSold = new DateTime(2024, 3, 2) });
             module.dbHelper.New(new TEntity { FID = "2", FName = "Two" });
 
             List<EntityRow> rows = module.DB.QueryForList<EntityRow>("select * from TEntity order by FID", null);
             Assert.Equal(2, rows.Count);
             Assert.Equal("One", rows[0].Title);
             Assert.Equal(5, rows[0].FCount);
+            Assert.Equal(9.5m, rows[0].FPrice);
+            Assert.Equal(new DateTime(2024, 3, 2), rows[0].FSold);
             Assert.Null(rows[1].FCount);
             Assert.Equal("default", rows[1].FAbsent);
             Assert.Equal("Two", module.DB.QueryForObject<EntityRow>("select * from TEntity where FID='2'", null).Title);
