@@ -20,14 +20,14 @@ namespace Velvetro.COMMON.Core
             DataTable dt = new DataTable();
             var properties = typeof(T).GetProperties().ToList();
 
-            properties.ForEach(p => dt.Columns.Add(p.Name, p.PropertyType));
+            properties.ForEach(p => dt.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType));
 
             foreach (T t in data)
             {
                 DataRow dr = dt.NewRow();
                 var values = properties.Select(p => p.GetValue(t, null)).ToList();
                 int i = 0;
-                values.ForEach(c => dr[i++] = c);
+                values.ForEach(c => dr[i++] = c ?? DBNull.Value);
                 dt.Rows.Add(dr);
             }
 

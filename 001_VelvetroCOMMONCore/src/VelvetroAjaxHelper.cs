@@ -61,6 +61,10 @@ namespace Velvetro.COMMON.Core
                 Assembly www = GetAssembly(assemblyPrefix);
                 Type aType = www.GetType(classPrefix);//元数据：该方法的类型名
                 MethodInfo aMethod = aType.GetMethod(context.Request["mn2"], ActionBindingFlags);
+                if (aMethod.ReturnType != typeof(DataTable) && aMethod.ReturnType != typeof(VelvetroReturn) && aMethod.ReturnType != typeof(string))
+                {//只调用符合规范的方法
+                    throw (new Exception("不符合规范：业务逻辑层的方法必须统一返回DataTable、VelvetroReturn、string之间的一种"));
+                }
                 ParameterInfo[] paramInfo = aMethod.GetParameters();
 
                 object[] parameters = null;
@@ -187,18 +191,21 @@ namespace Velvetro.COMMON.Core
         {
 
             string searchDir = HttpRuntime.CodegenDir;
-            //开始的目录位置可调（遍历目录位置，加快查找速度）
-            if (!VelvetroPagesAssemblies.ContainsKey(assemblyName))
+            lock (VelvetroPagesAssemblies)
             {
-                string[] assemblyFullPaths = Directory.GetFiles(searchDir, assemblyName + ".dll", SearchOption.AllDirectories);
-                if (assemblyFullPaths.Length == 0)
+                //开始的目录位置可调（遍历目录位置，加快查找速度）
+                if (!VelvetroPagesAssemblies.ContainsKey(assemblyName))
                 {
-                    throw new Exception("未找到所需文件：" + assemblyName + ".dll");
+                    string[] assemblyFullPaths = Directory.GetFiles(searchDir, assemblyName + ".dll", SearchOption.AllDirectories);
+                    if (assemblyFullPaths.Length == 0)
+                    {
+                        throw new Exception("未找到所需文件：" + assemblyName + ".dll");
+                    }
+                    Assembly assembly = Assembly.LoadFrom(assemblyFullPaths[0]);
+                    VelvetroPagesAssemblies.Add(assemblyName, assembly);
                 }
-                Assembly assembly = Assembly.LoadFrom(assemblyFullPaths[0]);
-                VelvetroPagesAssemblies.Add(assemblyName, assembly);
+                return VelvetroPagesAssemblies[assemblyName];
             }
-            return VelvetroPagesAssemblies[assemblyName];            
 
         }
 

@@ -21,7 +21,7 @@ namespace Velvetro.COMMON.Core
                 result = result + separator + key;
             }
 
-            result = result.Substring(separator.Length);
+            result = result.Length == 0 ? result : result.Substring(separator.Length);
 
             return result;
         }
@@ -41,7 +41,7 @@ namespace Velvetro.COMMON.Core
                 result = result + separator + key;
             }
 
-            result = result.Substring(separator.Length);
+            result = result.Length == 0 ? result : result.Substring(separator.Length);
 
             return result;
         }

@@ -21,7 +21,7 @@ namespace Velvetro.COMMON.Core
         {
             List<string> listStr = new List<string>();
             listStr.Add(id.ToString());
-            foreach (DataRow dr in dt.Select(string.Format("FParentID='{0}'", id)))
+            foreach (DataRow dr in dt.Select(string.Format("FParentID='{0}'", EscapeSqlValue(id))))
             {
                 listStr.Add(dr["FID"].ToString());
                 FillChildern(dt, dr, listStr);
@@ -37,7 +37,7 @@ namespace Velvetro.COMMON.Core
         /// <param name="listIDs">填充的子ID集合</param>
         protected static void FillChildern(DataTable dt, DataRow dr, List<string> listIDs)
         {
-            foreach (DataRow drr in dt.Select(string.Format("FParentID='{0}'", dr["FID"])))
+            foreach (DataRow drr in dt.Select(string.Format("FParentID='{0}'", EscapeSqlValue(dr["FID"].ToString()))))
             {
                 listIDs.Add(drr["FID"].ToString());
                 FillChildern(dt, drr, listIDs);
@@ -54,7 +54,7 @@ namespace Velvetro.COMMON.Core
         public static List<string> GetIDs(DataTable dt, string id, string field)
         {
             List<string> listIDs = new List<string>();
-            foreach (DataRow dr in dt.Select(string.Format("{0}='{1}'", field, id)))
+            foreach (DataRow dr in dt.Select(string.Format("{0}='{1}'", field, EscapeSqlValue(id))))
             {
                 listIDs.Add(dr["FID"].ToString());
             }
@@ -75,7 +75,7 @@ namespace Velvetro.COMMON.Core
             {
                 strIDs += EscapeSqlValue(id) + "\',\'";
             }
-            strIDs = strIDs.Substring(0, strIDs.Length - 2);
+            strIDs = strIDs.Substring(0, Math.Max(strIDs.Length - 2, 0));
             if (needParentheses)
             {
                 strIDs = "(" + strIDs + ")";
@@ -96,7 +96,7 @@ namespace Velvetro.COMMON.Core
             {
                 strIDs += EscapeSqlValue(id) + "\',\'";
             }
-            strIDs = strIDs.Substring(0, strIDs.Length - 2);
+            strIDs = strIDs.Substring(0, Math.Max(strIDs.Length - 2, 0));
             if (needParentheses)
             {
                 strIDs = "(" + strIDs + ")";

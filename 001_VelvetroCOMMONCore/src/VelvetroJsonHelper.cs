@@ -122,7 +122,7 @@ namespace Velvetro.COMMON.Core
             Dictionary<string, string> dict = new Dictionary<string, string>();
             if (!string.IsNullOrEmpty(json))
             {
-                dict = json.Trim('{', '}').Split(',').ToDictionary(s => s.Split(':')[0].Trim('"'), s => s.Split(':')[1].Trim('"'));
+                dict = JSSerialize.Deserialize<Dictionary<string, string>>(json);
             }
             return dict;
         }
@@ -132,7 +132,7 @@ namespace Velvetro.COMMON.Core
             Dictionary<string, object> dict = new Dictionary<string, object>();
             if (!string.IsNullOrEmpty(json))
             {
-                dict = json.Trim('{', '}').Split(',').ToDictionary(s => s.Split(':')[0].Trim('"'), s => (object)s.Split(':')[1].Trim('"'));
+                dict = JSSerialize.Deserialize<Dictionary<string, string>>(json).ToDictionary(p => p.Key, p => (object)p.Value);
             }
             return dict;
         }

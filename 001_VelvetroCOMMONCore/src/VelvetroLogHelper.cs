@@ -10,7 +10,7 @@ namespace Velvetro.COMMON.Core
 
         public static void WriteLog(VelvetroLog log, string remark = "")
         {
-            Random ran = new Random();
+            Random ran = new Random(Guid.NewGuid().GetHashCode());
             int RandKey = ran.Next();
             DateTime dt = DateTime.Now;
             string logName;
@@ -61,7 +61,7 @@ namespace Velvetro.COMMON.Core
 
         public static void WriteVelvetroReturnLog(VelvetroReturn velvetro, string remark = "", string logName = "")
         {
-            Random ran = new Random();
+            Random ran = new Random(Guid.NewGuid().GetHashCode());
             int RandKey = ran.Next();
             DateTime dt = DateTime.Now;
             logName = string.IsNullOrEmpty(logName) ? dt.ToString("yyyyMMddHHmmssfffff") + "_" + RandKey + ".txt" : logName;

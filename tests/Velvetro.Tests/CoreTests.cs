@@ -85,6 +85,8 @@ namespace Velvetro.Tests
             Assert.Equal(new[] { "2", "3" }, VelvetroIDsHelper.GetIDs(dt, "1", "FParentID"));
             Assert.Equal("('1','2')", VelvetroIDsHelper.GetInFormatIDs("1,2"));
             Assert.Equal("'a''b','c'", VelvetroIDsHelper.GetInFormatIDs(new List<string> { "a'b", "c" }, false));
+            Assert.Equal("()", VelvetroIDsHelper.GetInFormatIDs(new List<string>()));
+            Assert.Equal("", VelvetroIDsHelper.GetInFormatIDs(new string[0], false));
         }
 
         [Fact]
@@ -101,6 +103,8 @@ namespace Velvetro.Tests
 
             Assert.Equal("2", VelvetroJsonHelper.JsonToDictionary("{\"a\":\"1\",\"b\":\"2\"}")["b"]);
             Assert.Equal("1", VelvetroJsonHelper.JsonToDictionary2("{\"a\":1}")["a"]);
+            Assert.Equal("10:30, Mon", VelvetroJsonHelper.JsonToDictionary("{\"a\": \"10:30, Mon\", \"b\": \"2\"}")["a"]);
+            Assert.Empty(VelvetroJsonHelper.JsonToDictionary2("{}"));
             var parsed = JSSerialize.Deserialize<dynamic>("{\"a\":{\"b\":1}}");
             Assert.Equal(1, (int)parsed["a"]["b"]);
             Assert.Equal("{\"id\":\"x\",\"n\":[1]}", JSSerialize.Serialize(new { id = "x", n = new[] { 1 } }));
@@ -129,6 +133,9 @@ namespace Velvetro.Tests
             Assert.Equal(DBNull.Value, nullable.Rows[0]["Count"]);
             Assert.Equal(2, nullable.Rows[1]["Count"]);
             Assert.Empty(LinqToDataTable.ToDataTable<Row>(null).Columns);
+            DataTable nullableTable = LinqToDataTable.GetTable(new[] { new Row { Name = "d" }, new Row { Name = "e", Count = 3 } });
+            Assert.Equal(DBNull.Value, nullableTable.Rows[0]["Count"]);
+            Assert.Equal(3, nullableTable.Rows[1]["Count"]);
         }
 
         [Fact]
@@ -197,6 +204,8 @@ namespace Velvetro.Tests
 
             var first = new Dictionary<string, object> { { "a", 1 }, { "b", 2 } };
             Assert.Equal("a|b", VelvetroDictionaryHelper<string>.GetDictionaryKeys(first, "|"));
+            Assert.Equal("", VelvetroDictionaryHelper<string>.GetDictionaryKeys(new Dictionary<string, object>()));
+            Assert.Equal("", VelvetroDictionaryHelper<int>.GetDictionaryKeys(new Dictionary<string, int>()));
             Dictionary<string, object> merged = VelvetroDictionaryHelper<string>.MergeTwoDicts(first, new Dictionary<string, object> { { "b", 3 }, { "c", 4 } });
             Assert.Equal("a=1,b=3,c=4", string.Join(",", merged.Select(p => p.Key + "=" + p.Value)));
 

@@ -62,6 +62,10 @@ namespace Velvetro.Tests
             Dictionary<string, object> failed = site.Ajax("mn2=GetAll&tableName=Nowhere");
             Assert.Equal(false, failed["success"]);
             Assert.EndsWith("内部错误为：TableMapping查找失败，请核对一下TableMapping的数据", (string)failed["errors"]);
+
+            // A method outside the reply contract (here the module's int count) is refused before it runs.
+            var notPage = JSSerialize.Deserialize<Dictionary<string, object>>(site.Host.Process("Ajax.ashx", "mn=Demo&cn=DemoModule&mn2=GetCountByCondition&data=x", null));
+            Assert.Equal("不符合规范：业务逻辑层的方法必须统一返回DataTable、VelvetroReturn、string之间的一种", notPage["errors"]);
         }
 
         [Fact]
