@@ -22,9 +22,12 @@ namespace Velvetro.DataAccess.Common
 
             IList<DbParameter> dbParameterList = new List<DbParameter>();
             IList<DbParameter> dbParameterList2 = new List<DbParameter>();
+            CheckSafe.Validate(selectFields);
+            CheckSafe.Validate(orderFields);
 
             if (dictCondition != null && dictCondition.Count > 0)
             {
+                CheckFieldNames(dictCondition.Keys);
                 dbParameterList = DB.CreateDbParameter(dictCondition);
                 dbParameterList2 = DB.CreateDbParameter(dictCondition);
 
@@ -140,6 +143,7 @@ namespace Velvetro.DataAccess.Common
 
             var strCondition = ht["Condition"] + "";
             var conditionHt = VelvetroJsonHelper.JsonToDictionary2(strCondition);
+            CheckFieldNames(conditionHt.Keys);
             var condition = "";
             foreach (var key in conditionHt.Keys)
             {
@@ -149,6 +153,7 @@ namespace Velvetro.DataAccess.Common
 
             var strQuery = ht["Query"] + "";
             var queryHt = VelvetroJsonHelper.JsonToDictionary2(strQuery);
+            CheckFieldNames(queryHt.Keys);
 
             var query = "";
             foreach (var key in queryHt.Keys)
@@ -189,20 +194,20 @@ namespace Velvetro.DataAccess.Common
             else if (_DBProviderType == DbProviderType.Oracle)
             {
                 var sb = new StringBuilder();
-                sb.Append(" select count(1) from " + tableName + " ");
-                sb.Append(whereSql);
-                sb.Append(";");
-
                 sb.Append("select * from (select T.*,RowNum  RN from (");
                 sb.Append("select * from  " + tableName + " ");
                 sb.Append(whereSql);
                 sb.Append(" order by " + strOrderBy);
-                sb.Append(")T where RN <=:endIndex) where RN>=:startIndex");
+                sb.Append(")T where RowNum <=:endIndex) where RN>=:startIndex");
 
-                var dataSet = DB.ExecuteDataSet(sb.ToString(), dbParameterList);
+                var dataTable = DB.ExecuteDataTable(sb.ToString(), dbParameterList);
 
-                var dataTable = dataSet.Tables[1];
-                dataTable.TableName = dataSet.Tables[0].Rows[0][0] + "";
+                IList<DbParameter> countParameterList = DB.CreateDbParameter(conditionHt);
+                foreach (var key in queryHt.Keys)
+                {
+                    countParameterList.Add(DB.CreateDbParameter("q_" + key, "%" + queryHt[key] + "%"));
+                }
+                dataTable.TableName = DB.ExecuteScalar(" select count(1) from " + tableName + " " + whereSql, countParameterList) + "";
                 return dataTable;
 
             }
@@ -286,7 +291,7 @@ namespace Velvetro.DataAccess.Common
 
         private SQLMapCommandInfo GetSQLMapCommandInfo(string code, string sqlMapFileFullPath)
         {
-            VelvetroPathHelper.ExistFile(SQLMapFullPath, true, "未能找到SQLMap配置文件");
+            VelvetroPathHelper.ExistFile(sqlMapFileFullPath, true, "未能找到SQLMap配置文件");
 
             var sqlMapCommandInfo = SQLMapHelper.GetByCode(sqlMapFileFullPath, code, _DBProviderType);
 

@@ -68,9 +68,9 @@ namespace Velvetro.DataAccess.Common
                 }
             }
             string newId = SimpleNew(tabelName, fieldsObject, existField, codeField);
-            // When the inner SimpleNew returns null, the ID already held in the fields is returned
-            // instead.
-            return newId ?? ("" + fieldsObject[key]);
+            // The ID held in the fields is returned; when the ID field was itself a MaxCodeFields
+            // entry, its generated number is the ID.
+            return fieldsObject.ContainsKey(key) ? "" + fieldsObject[key] : newId;
             #endregion
         }
     }

@@ -37,6 +37,7 @@ namespace Velvetro.DataAccess.Common
         {
             #region declare
 
+            CheckFieldNames(dictFields.Keys);
             string fieldNames = VelvetroDictionaryHelper<string>.GetDictionaryKeys(dictFields, ",");
             string fieldValues = fieldNames.Length == 0 ? "" : _ParameterPrefix + VelvetroDictionaryHelper<string>.GetDictionaryKeys(dictFields, "," + _ParameterPrefix);
 
@@ -44,6 +45,7 @@ namespace Velvetro.DataAccess.Common
             string fnFieldNames = "", fnFieldValues = "";
             if (dictFnFields != null && dictFnFields.Count > 0)
             {
+                CheckFieldNames(dictFnFields.Keys);
                 foreach (var item in dictFnFields)
                 {
                     fnFieldNames += "," + item.Key;
@@ -62,6 +64,7 @@ namespace Velvetro.DataAccess.Common
             int maxValue = 0;
             if (dictMaxCodeFields != null && dictMaxCodeFields.Count > 0)
             {
+                CheckFieldNames(dictMaxCodeFields.Keys);
                 foreach (var item in dictMaxCodeFields)
                 {
                     maxCodeFieldNames += "," + item.Key;
@@ -118,6 +121,8 @@ namespace Velvetro.DataAccess.Common
         /// <param name="dictConditionFields">条件字段(如果有多个条件，只支持“=”和“and”运算)</param>
         public void SimpleEdit(string tableName, Dictionary<string, object> dictUpdateFields, Dictionary<string, object> dictConditionFields)
         {
+            CheckFieldNames(dictUpdateFields.Keys);
+            CheckFieldNames(dictConditionFields.Keys);
             string updateFieldNames = "", conditionFieldNames;
             foreach (var key in dictUpdateFields.Keys)
             {

@@ -79,6 +79,20 @@ namespace Velvetro.DataAccess.Common
             return true;
         }
 
+        /// <summary>
+        /// 拼进SQL的字段名只能由字母、数字和下划线组成
+        /// </summary>
+        internal static void CheckFieldNames(IEnumerable<string> names)
+        {
+            foreach (string name in names)
+            {
+                if (!IsPlainIdentifier(name))
+                {
+                    throw new ArgumentException("Invalid column name.", name);
+                }
+            }
+        }
+
 
         #endregion
     }

@@ -21,6 +21,8 @@ namespace Velvetro.DataAccess.Common
             {
                 IDField = "" + d["IDField"];
             }
+            CheckFieldNames(dynFields.Keys);
+            CheckFieldNames(new[] { IDField });
 
             Dictionary<string, string> dynFnFields = null;
             if (d.ContainsKey("FnFields"))
@@ -31,6 +33,7 @@ namespace Velvetro.DataAccess.Common
                 {
                     if (dynFields.ContainsKey(arrFnFields[i]))
                     {
+                        CheckSafe.Validate("" + dynFields[arrFnFields[i]]);
                         dynFnFields.Add(arrFnFields[i], "" + dynFields[arrFnFields[i]]);
                         dynFields.Remove(arrFnFields[i]);
                     }
@@ -40,6 +43,7 @@ namespace Velvetro.DataAccess.Common
             if (NewOrEdit == "Edit")
             {
                 var dynCondition = d["Condition"];
+                CheckFieldNames(dynCondition.Keys);
                 string sqlFields = "";
                 if (dynFnFields != null && dynFnFields.Count > 0)
                 {
@@ -127,7 +131,7 @@ namespace Velvetro.DataAccess.Common
                     }
                     strKeys = strKeys.Length == 0 ? strMaxCodeKeys.Substring(1) : strKeys + strMaxCodeKeys;
                     strValues = strValues.Length == 0 ? strMaxCodeValues.Substring(1) : strValues + strMaxCodeValues;
-                    v = intMaxCode > 0 ? intMaxCode + "" : v;
+                    v = dynFields.ContainsKey(IDField) ? v : intMaxCode + "";
                 }
                 string sql = string.Format("insert into {0} ({1}) values ({2})", TableName, strKeys, strValues);
                 IList<DbParameter> dbParameters = DB.CreateDbParameter(dynFields, "");

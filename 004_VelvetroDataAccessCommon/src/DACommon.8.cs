@@ -20,11 +20,14 @@ namespace Velvetro.DataAccess.Common
     {
         public DataTable GetBySimpleCondition(string tableName, Dictionary<string, object> dictCondition, SimpleCondition simpleCondition, string selectFields = "*", string orderFields = null, SimpleCondition treeCondition = null)
         {
+            CheckSafe.Validate(selectFields);
+            CheckSafe.Validate(orderFields);
             string sql = string.Format("select {0} from {1}", selectFields, tableName);
             string sqlWhere = string.Empty;
             IList<DbParameter> lis = new List<DbParameter>();
             if (dictCondition != null && dictCondition.Count > 0)
             {
+                CheckFieldNames(dictCondition.Keys);
                 lis = DB.CreateDbParameter<object>(dictCondition, "");
                 foreach (var item in dictCondition.Keys)
                 {

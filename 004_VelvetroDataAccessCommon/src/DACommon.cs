@@ -334,7 +334,7 @@ namespace Velvetro.DataAccess.Common
                 }
                 sqlCondition += " and " + string.Format("{0}={1}{0}", key, _ParameterPrefix);
             }
-            sqlCondition = sqlCondition.Substring(4);
+            sqlCondition = sqlCondition.Length == 0 ? "1=1" : sqlCondition.Substring(4);
 
             string sql = string.Format("select count(1) from {0} where {1}", tableName, sqlCondition);
             IList<DbParameter> parameters = DB.CreateDbParameter(dictConditionFields);

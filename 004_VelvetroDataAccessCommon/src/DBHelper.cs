@@ -60,7 +60,7 @@ namespace Velvetro.DataAccess.Common
                 {
                     columns = columns + "," + pi.Name;
                     paramss = paramss + "," + ParameterPrefix + pi.Name;
-                    param.Add(DB.CreateDbParameter(pi.Name, pi.GetValue(model, null) + "", ParameterDirection.Input));
+                    param.Add(DB.CreateDbParameter(pi.Name, pi.GetValue(model, null), ParameterDirection.Input));
                 }                
             }
 
@@ -116,58 +116,71 @@ namespace Velvetro.DataAccess.Common
         {
             string sql = " = ";
             string betweenEnd = null;
+            string[] inValues = null;
+            // 同一字段可出现在多个条件中，参数名加上序号以免重名
+            string name = condition.Field + "_" + dbParams.Count;
             switch (condition.COperator)
             {                
                 case CompareOperator.Equals:
-                    sql =string.Format(" {0} {1} {2}{0} ", condition.Field, "=", ParameterPrefix);
+                    sql =string.Format(" {0} {1} {2}{3} ", condition.Field, "=", ParameterPrefix, name);
                     break;
                 case CompareOperator.NotEqualTo:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "!=", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, "!=", ParameterPrefix, name);
                     break;
                 case CompareOperator.GreaterThan:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, ">", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, ">", ParameterPrefix, name);
                     break;
                 case CompareOperator.LessThan:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "<", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, "<", ParameterPrefix, name);
                     break;
                 case CompareOperator.GreaterThanOrEqualTo:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, ">=", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, ">=", ParameterPrefix, name);
                     break;
                 case CompareOperator.LessThanOrEqualTo:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "<=", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, "<=", ParameterPrefix, name);
                     break;
                 case CompareOperator.Like:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "like", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, "like", ParameterPrefix, name);
                     condition.Value = "%" + condition.Value + "%";
                     break;
                 case CompareOperator.StartWith:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "like", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, "like", ParameterPrefix, name);
                     condition.Value = condition.Value + "%";
                     break;
                 case CompareOperator.EndWith:
-                    sql = string.Format(" {0} {1} {2}{0} ", condition.Field, "like", ParameterPrefix);
+                    sql = string.Format(" {0} {1} {2}{3} ", condition.Field, "like", ParameterPrefix, name);
                     condition.Value = "%" + condition.Value;
                     break;
                 case CompareOperator.In:
-                    sql = string.Format(" {0} {1} ({2}{0}) ", condition.Field, "in", ParameterPrefix);
-                    condition.Value = VelvetroIDsHelper.GetInFormatIDs(condition.Value, ',', false);
+                    inValues = condition.Value.Split(',');
+                    sql = string.Format(" {0} {1} ({2}) ", condition.Field, "in", string.Join(",", inValues.Select((v, i) => ParameterPrefix + name + "_" + i)));
                     break;
                 case CompareOperator.NotIn:
-                    sql = string.Format(" {0} {1} ({2}{0}) ", condition.Field, "not in", ParameterPrefix);
-                    condition.Value = VelvetroIDsHelper.GetInFormatIDs(condition.Value, ',', false);
+                    inValues = condition.Value.Split(',');
+                    sql = string.Format(" {0} {1} ({2}) ", condition.Field, "not in", string.Join(",", inValues.Select((v, i) => ParameterPrefix + name + "_" + i)));
                     break;
                 case CompareOperator.BetweenAnd:
-                    sql =string.Format(" {0} {1} {2}{0} and {2}{0}_end ", condition.Field, "between", ParameterPrefix);
+                    sql =string.Format(" {0} {1} {2}{3} and {2}{3}_end ", condition.Field, "between", ParameterPrefix, name);
                     betweenEnd = condition.Value.Split(',')[1];
                     condition.Value = condition.Value.Split(',')[0];
                     break;
                 default:
                     break;
             }
-            dbParams.Add(DB.CreateDbParameter(condition.Field, condition.Value, ParameterDirection.Input));
+            if (inValues == null)
+            {
+                dbParams.Add(DB.CreateDbParameter(name, condition.Value, ParameterDirection.Input));
+            }
+            else
+            {
+                for (int i = 0; i < inValues.Length; i++)
+                {
+                    dbParams.Add(DB.CreateDbParameter(name + "_" + i, inValues[i], ParameterDirection.Input));
+                }
+            }
             if (betweenEnd != null)
             {
-                dbParams.Add(DB.CreateDbParameter(condition.Field + "_end", betweenEnd, ParameterDirection.Input));
+                dbParams.Add(DB.CreateDbParameter(name + "_end", betweenEnd, ParameterDirection.Input));
             }
             return sql;
         }
@@ -221,6 +234,8 @@ namespace Velvetro.DataAccess.Common
             List<ComplexModel> listCondition, string selectFields = "*", 
             string orderFields = null, PagingCondition paging = null)
         {
+            CheckSafe.Validate(selectFields);
+            CheckSafe.Validate(orderFields);
             String selectStatement = String.Format("select {0} from {1}", selectFields, tableName);
 
             string sqlWhere = "";
@@ -229,6 +244,7 @@ namespace Velvetro.DataAccess.Common
             //处理字典条件
             if (dictCondition != null && dictCondition.Count > 0)
             {
+                DACommon.CheckFieldNames(dictCondition.Keys);
                 paramters0 = DB.CreateDbParameter(dictCondition, "");
                 paramters = DB.CreateDbParameter(dictCondition, "");
                 foreach (String key in dictCondition.Keys)
@@ -377,11 +393,11 @@ namespace Velvetro.DataAccess.Common
             var strWhere = "";
             if (condition.dbStringOrDate=="date")//date
             {
-                strWhere = string.Format("  where {0}>to_date('{1}','yyyy-mm-dd') and {2}<to_date('{3}','yyyy-mm-dd') {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
+                strWhere = string.Format("  where {0}>=to_date('{1}','yyyy-mm-dd') and {2}<to_date('{3}','yyyy-mm-dd') {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
             }
             else//string
             {
-                strWhere = string.Format("  where {0}>'{1}' and {2}<'{3}' {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
+                strWhere = string.Format("  where {0}>='{1}' and {2}<'{3}' {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
             }
 
             //2. 拼sql 
@@ -460,11 +476,11 @@ namespace Velvetro.DataAccess.Common
             var strWhere = "";
             if (condition.dbStringOrDate == "date")//date
             {
-                strWhere = string.Format("  where {0}>to_date('{1}','yyyy-mm-dd') and {2}<to_date('{3}','yyyy-mm-dd') {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
+                strWhere = string.Format("  where {0}>=to_date('{1}','yyyy-mm-dd') and {2}<to_date('{3}','yyyy-mm-dd') {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
             }
             else//string
             {
-                strWhere = string.Format("  where {0}>'{1}' and {2}<'{3}' {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
+                strWhere = string.Format("  where {0}>='{1}' and {2}<'{3}' {4} ", condition.dateField, date1, condition.dateField, date2, condition.filterSql);
             }
 
             //2. 拼sql 

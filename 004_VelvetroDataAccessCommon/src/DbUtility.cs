@@ -121,10 +121,20 @@ namespace Velvetro.DataAccess.Common
         public DbDataReader ExecuteReader(string sql, IList<DbParameter> parameters = null, CommandType commandType = CommandType.Text)
         {
             DbCommand dbCommand = CreateDbCommand(sql, parameters, commandType);
-            dbCommand.Connection.Open();
-            // CloseConnection ties the connection to the reader. The caller owns the reader and
-            // must dispose it, or the connection stays open.
-            return dbCommand.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                dbCommand.Connection.Open();
+                // CloseConnection ties the connection to the reader. The caller owns the reader and
+                // must dispose it, or the connection stays open.
+                return dbCommand.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                // Without a reader nobody else can close the connection.
+                dbCommand.Connection.Close();
+                dbCommand.Dispose();
+                throw;
+            }
         }
 
         #endregion
@@ -367,9 +377,8 @@ namespace Velvetro.DataAccess.Common
         {
             DbParameter dbParameter = providerFactory.CreateParameter();
             dbParameter.ParameterName = name;
-            // A null value is sent as an empty string, not as a database NULL. The same holds in
-            // the overload below.
-            dbParameter.Value = value == null ? "" : value;
+            // A null value is sent as a database NULL. The same holds in the overload below.
+            dbParameter.Value = value == null ? DBNull.Value : value;
             dbParameter.Direction = parameterDirection;
 
             return dbParameter;
@@ -387,7 +396,7 @@ namespace Velvetro.DataAccess.Common
         {
             DbParameter dbParameter = providerFactory.CreateParameter();
             dbParameter.ParameterName = name;
-            dbParameter.Value = value == null ? "" : value;
+            dbParameter.Value = value == null ? DBNull.Value : value;
             dbParameter.DbType = dbType;
             dbParameter.Direction = parameterDirection;
             return dbParameter;
@@ -405,9 +414,9 @@ namespace Velvetro.DataAccess.Common
             if (dict == null) { return null; }
 
             IList<DbParameter> arrayParameter = new List<DbParameter>();
-            // This local is named DBNull and hides System.DBNull inside this method, so a null
-            // dictionary value is sent as an empty string, not as DBNull.Value.
-            object DBNull = "";
+            // This local is named DBNull and hides System.DBNull inside this method; a null
+            // dictionary value is sent as System.DBNull.Value.
+            object DBNull = System.DBNull.Value;
             DbParameter dbParameter;
             foreach (string key in dict.Keys)
             {

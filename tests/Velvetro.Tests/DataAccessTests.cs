@@ -46,7 +46,17 @@ namespace Velvetro.Tests
             module.DB.ExecuteNonQuery("drop table if exists TEntity");
             module.DB.ExecuteNonQuery("create table TEntity (FID varchar(36), FName varchar(50), FCount int, FPrice numeric(8,2), FSold date)");
 
-            module.dbHelper.New(new TEntity { FID = "1", FName = "One", FCount = 5, FPrice = 9.5m, FSold = new DateTime(2024, 3, 2) });
+            // Values are bound as they are, not as text in the machine's culture.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                module.dbHelper.New(new TEntity { FID = "1", FName = "One", FCount = 5, FPrice = 9.5m, FSold = new DateTime(2024, 3, 2) });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             module.dbHelper.New(new TEntity { FID = "2", FName = "Two" });
 
             List<EntityRow> rows = module.DB.QueryForList<EntityRow>("select * from TEntity order by FID", null);
@@ -66,7 +76,7 @@ namespace Velvetro.Tests
             var module = new TestModule();
             module.DB.ExecuteNonQuery("drop table if exists TStat");
             module.DB.ExecuteNonQuery("create table TStat (FText varchar(10), FDay date, FAmount int)");
-            module.DB.ExecuteNonQuery("insert into TStat values ('2024-01-05','2024-01-05',2), ('2024-01-20','2024-01-20',3), ('2024-03-02','2024-03-02',4), ('2023-12-31','2023-12-31',10)");
+            module.DB.ExecuteNonQuery("insert into TStat values ('2024-01-05','2024-01-05',2), ('2024-01-20','2024-01-20',3), ('2024-03-02','2024-03-02',4), ('2023-12-31','2023-12-31',10), ('2024-01-01','2024-01-01',1), ('2023-01-01','2023-01-01',1)");
 
             DataTable count = module.dbHelper.GetStatisticsCountData(new StatisticsModel
             {
@@ -74,7 +84,7 @@ namespace Velvetro.Tests
             });
             Assert.Equal(2, count.Rows.Count);
             Assert.Equal("2024年01月", count.Rows[0]["XValue"]);
-            Assert.Equal(2L, count.Rows[0]["YValue"]);
+            Assert.Equal(3L, count.Rows[0]["YValue"]);
             Assert.Equal(1L, count.Rows[1]["YValue"]);
 
             DataTable sum = module.dbHelper.GetStatisticsSumData(new StatisticsModel
@@ -82,8 +92,8 @@ namespace Velvetro.Tests
                 tableName = "TStat", dateField = "FDay", dbStringOrDate = "date", sumField = "FAmount", beginDate = new DateTime(2023, 1, 1), endDate = new DateTime(2024, 12, 31)
             });
             Assert.Equal("2023年", sum.Rows[0]["XValue"]);
-            Assert.Equal(10L, sum.Rows[0]["YValue"]);
-            Assert.Equal(9L, sum.Rows[1]["YValue"]);
+            Assert.Equal(11L, sum.Rows[0]["YValue"]);
+            Assert.Equal(10L, sum.Rows[1]["YValue"]);
         }
 
         [Fact]

@@ -54,6 +54,7 @@ namespace Velvetro.Tests
 
             Assert.Equal(true, page.ExistSort("Item", 2).data);
             Assert.Equal(false, page.ExistSort("Item", 3).data);
+            Assert.Equal(false, page.ExistSort("Item", null).data);
             Assert.Equal(true, page.ExistSort("Item", 1, "FParentID", "2").data);
             Assert.Equal(false, page.ExistSort("Item", 2, "FParentID", "2").data);
             Assert.Equal(true, page.ExistEditSort("Item", 1, "1").data);
@@ -173,6 +174,10 @@ namespace Velvetro.Tests
             string between = JSSerialize.Serialize(new { TableName = "Item", ComplexCondition = "[{\"Field\":\"FCode\",\"Value\":\"0101,0102\",\"COperator\":\"BetweenAnd\"}]", OrderFields = "FCode" });
             Assert.Equal("Child A,Grandchild,Child B", Names(page.GetByComplexCondition(between)));
 
+            string range = JSSerialize.Serialize(new { TableName = "Item", OrderFields = "FCode", ComplexCondition = "[{\"Field\":\"FSort\",\"Value\":\"1\",\"COperator\":\"GreaterThan\"},"
+                + "{\"Field\":\"FSort\",\"Value\":\"3\",\"COperator\":\"LessThan\"},{\"Field\":\"FCode\",\"Value\":\"0101,0102\",\"COperator\":\"In\"}]" });
+            Assert.Equal("Child B", Names(page.GetByComplexCondition(range)));
+
             Exception paged = Assert.Throws<Exception>(() => page.GetByComplexCondition(data, new PagingCondition()));
             Assert.Equal("目前不支持PostgreSql数据库对通用分页方法的调用！", paged.Message);
         }
@@ -194,8 +199,7 @@ namespace Velvetro.Tests
 
             VelvetroReturn created = page.NewOrEdit(data);
             Assert.True(created.success, created.errors);
-            Assert.Equal("1", created.id);
-            Assert.Equal("NEW|1|2024-05-06", page.Scalar("select FName || '|' || FCode || '|' || to_char(FDate, 'YYYY-MM-DD') from TItem where FID not in ('1','2','3','4')"));
+            Assert.Equal("NEW|1|2024-05-06", page.Scalar("select FName || '|' || FCode || '|' || to_char(FDate, 'YYYY-MM-DD') from TItem where FID='" + created.id + "'"));
 
             VelvetroReturn edited = page.NewOrEdit("{\"TableName\":\"Item\",\"NewOrEdit\":\"Edit\",\"Fields\":{\"FName\":\"Edited\"},\"Condition\":{\"FID\":\"2\"}}");
             Assert.Equal("2", edited.id);
@@ -226,9 +230,11 @@ namespace Velvetro.Tests
             Assert.True(Guid.TryParse(created.id, out _));
             Assert.Equal("new", page.Scalar("select FName from TItem where FID='" + created.id + "'"));
 
-            Assert.Equal("1", page.SimpleNew("{\"TableName\":\"Item\",\"Fields\":{\"FID\":\"7\",\"FCode\":\"Simple\"},\"MaxCodeFields\":\"FCode\"}").id);
-            Assert.Equal("2", page.SimpleNew("{\"TableName\":\"Item\",\"Fields\":{\"FID\":\"8\",\"FCode\":\"Simple\"},\"MaxCodeFields\":\"FCode\"}").id);
+            Assert.Equal("7", page.SimpleNew("{\"TableName\":\"Item\",\"Fields\":{\"FID\":\"7\",\"FCode\":\"Simple\"},\"MaxCodeFields\":\"FCode\"}").id);
+            Assert.Equal("8", page.SimpleNew("{\"TableName\":\"Item\",\"Fields\":{\"FID\":\"8\",\"FCode\":\"Simple\"},\"MaxCodeFields\":\"FCode\"}").id);
             Assert.Equal("2", page.Scalar("select FCode from TItem where FID='8'"));
+            // An ID field numbered by MaxCodeFields returns its number.
+            Assert.Equal("3", page.SimpleNew("{\"TableName\":\"Item\",\"Fields\":{\"FID\":\"Simple\"},\"MaxCodeFields\":\"FID\"}").id);
 
             Assert.Null(page.Module.SimpleNew("TItem", new Dictionary<string, object> { { "FID", "9" }, { "FName", "Dict" } }));
             Assert.Equal("Dict", page.Scalar("select FName from TItem where FID='9'"));
@@ -244,6 +250,9 @@ namespace Velvetro.Tests
 
             page.Module.SimpleEdit("TItem", new Dictionary<string, object> { { "FName", "Again" } }, new Dictionary<string, object> { { "FParentID", "1" }, { "FSort", "2" } });
             Assert.Equal("Again", page.Scalar("select FName from TItem where FID='3'"));
+
+            Assert.True(page.SimpleEdit("{\"TableName\":\"Item\",\"Fields\":{\"FSort\":null},\"Condition\":{\"FID\":\"2\"}}").success);
+            Assert.Equal("1", page.Scalar("select count(1) from TItem where FID='2' and FSort is null"));
         }
 
         [Fact]
@@ -273,6 +282,9 @@ namespace Velvetro.Tests
             VelvetroReturn unsafeText = page.SimpleEdit("{\"TableName\":\"Item\",\"Fields\":{\"FName\":\"x\"},\"Condition\":{\"FID\":\"1 or 1=1; drop table TItem\"}}");
             Assert.False(unsafeText.success);
             Assert.Equal("检测到存在安全隐患的关键词：drop", unsafeText.errors);
+
+            Assert.StartsWith("Invalid column name.", page.NewOrEdit("{\"TableName\":\"Item\",\"NewOrEdit\":\"New\",\"Fields\":{\"Full Name\":\"x\"}}").errors);
+            Assert.StartsWith("Invalid column name.", Assert.Throws<ArgumentException>(() => page.Module.GetBySimpleCondition("TItem", new Dictionary<string, object> { { "Full Name", "x" } }, null)).Message);
 
             VelvetroReturn unmapped = page.ExistField("Nowhere", "FName", "x");
             Assert.False(unmapped.success);
