@@ -20,7 +20,7 @@ if [ -z "$(psql_admin "-c \"select 1 from pg_roles where rolname='$DB'\"")" ]; t
 fi
 if [ -z "$(psql_admin "-c \"select 1 from pg_database where datname='$DB'\"")" ]; then
     psql_admin "-c \"create database $DB owner $DB\""
-    PGPASSWORD=$DB psql -h localhost -U $DB -d $DB -v ON_ERROR_STOP=1 -q -f 004_VelvetroDataAccessCommon/schema.sql
+    PGPASSWORD=$DB psql -h localhost -U $DB -d $DB -v ON_ERROR_STOP=1 -q -f Velvetro.DataAccess.Common/schema.sql
 fi
 for type in integer numeric date timestamp; do
     if [ -z "$(psql_admin "-d $DB -c \"select 1 from pg_cast where castsource='text'::regtype and casttarget='$type'::regtype\"")" ]; then
