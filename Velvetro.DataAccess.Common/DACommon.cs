@@ -8,6 +8,9 @@ namespace Velvetro.DataAccess.Common
     using System.Data.Common;
     using System.Linq;
 
+    /// <summary>
+    /// 数据访问公共处理类
+    /// </summary>
     public partial class DACommon : IDACommon, ICRUD, IExistField, ISort
     {
         private DbUtility DB;
