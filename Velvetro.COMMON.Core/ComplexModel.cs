@@ -53,15 +53,15 @@ namespace Velvetro.COMMON.Core
         }
 
 
-        private List<ComplexModel> _grpup;
+        private List<ComplexModel> _group;
 
         /// <summary>
         /// 嵌套
         /// </summary>
         public List<ComplexModel> Group
         {
-            get { return _grpup; }
-            set { _grpup = value; }
+            get { return _group; }
+            set { _group = value; }
         }
 
         public ComplexModel()

@@ -58,8 +58,8 @@ namespace Velvetro.COMMON.Core
                 }
 
 
-                Assembly www = GetAssembly(assemblyPrefix);
-                Type aType = www.GetType(classPrefix);//元数据：该方法的类型名
+                Assembly assembly = GetAssembly(assemblyPrefix);
+                Type aType = assembly.GetType(classPrefix);//元数据：该方法的类型名
                 MethodInfo aMethod = aType.GetMethod(context.Request["mn2"], ActionBindingFlags);
                 if (aMethod.ReturnType != typeof(DataTable) && aMethod.ReturnType != typeof(VelvetroReturn) && aMethod.ReturnType != typeof(string))
                 {//只调用符合规范的方法

@@ -24,21 +24,21 @@ namespace Velvetro.COMMON.Core {
 
 		/// <summary>对象转字符串</summary>
 		public static string Serializer(Type type, object obj) {
-			MemoryStream Stream = new MemoryStream();
+			MemoryStream stream = new MemoryStream();
 			XmlSerializer xml = new XmlSerializer(type);
 			try {
 				//序列化对象
-				xml.Serialize(Stream, obj);
+				xml.Serialize(stream, obj);
 			} catch(InvalidOperationException) {
 				throw;
 			}
 			// Serialize leaves the position at the end, so without rewinding ReadToEnd would
 			// return an empty string.
-			Stream.Position = 0;
-			StreamReader sr = new StreamReader(Stream);
+			stream.Position = 0;
+			StreamReader sr = new StreamReader(stream);
 			string str = sr.ReadToEnd();
 			sr.Dispose();
-			Stream.Dispose();
+			stream.Dispose();
 			return str;
 		}//method_end
 	}//class_end

@@ -107,11 +107,11 @@ namespace Velvetro.DataAccess.Common
                 {
                     dt.Columns.Add("_parentId", typeof(string));
 
-                    string parenvVal = "";
+                    string parentValue = "";
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        parenvVal = dt.Rows[i][parentIDField] + "";
-                        dt.Rows[i]["_parentId"] = parenvVal == rootParentIDValue ? "" : parenvVal;
+                        parentValue = dt.Rows[i][parentIDField] + "";
+                        dt.Rows[i]["_parentId"] = parentValue == rootParentIDValue ? "" : parentValue;
                     }
                 }
             }

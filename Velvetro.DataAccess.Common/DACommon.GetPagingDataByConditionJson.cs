@@ -39,15 +39,15 @@ namespace Velvetro.DataAccess.Common
                 tc.Value = tc1["Value"] + "";
                 tc.COperator = CompareOperator.StartWith;
             }
-            DataTable final1 = GetPagingDataByCondition(tableName, ht, sc, selectFields, orderFields, paging, tc);
+            DataTable result = GetPagingDataByCondition(tableName, ht, sc, selectFields, orderFields, paging, tc);
             if (dic.ContainsKey("ColNameToUpper") && Convert.ToBoolean(dic["ColNameToUpper"]))
             {
-                for (int i = 0; i < final1.Columns.Count; i++)
+                for (int i = 0; i < result.Columns.Count; i++)
                 {
-                    final1.Columns[i].ColumnName = final1.Columns[i].ColumnName.ToUpper();
+                    result.Columns[i].ColumnName = result.Columns[i].ColumnName.ToUpper();
                 }
             }
-            return final1;
+            return result;
         }
     }
 }

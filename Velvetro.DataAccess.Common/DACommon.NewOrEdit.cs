@@ -11,7 +11,7 @@ namespace Velvetro.DataAccess.Common
     {
         public string NewOrEdit(string data)
         {
-            string v = null;
+            string idValue = null;
             var d = JSSerialize.Deserialize<dynamic>(data);
             var dynFields = d["Fields"];
             string TableName = "" + d["TableName"];
@@ -78,7 +78,7 @@ namespace Velvetro.DataAccess.Common
              
                 if (dynCondition.ContainsKey(IDField))
                 {
-                    v = dynCondition[IDField];
+                    idValue = dynCondition[IDField];
                 }
             }
             else
@@ -91,7 +91,7 @@ namespace Velvetro.DataAccess.Common
                 {
                     dynFields[IDField] = dynFields[IDField] == "" ? Guid.NewGuid().ToString() : dynFields[IDField];
                 }
-                v = "" + dynFields[IDField];
+                idValue = "" + dynFields[IDField];
 
                 Dictionary<string, string> dynMaxCodeFields = null;
                 if (d.ContainsKey("MaxCodeFields"))
@@ -131,7 +131,7 @@ namespace Velvetro.DataAccess.Common
                     }
                     strKeys = strKeys.Length == 0 ? strMaxCodeKeys.Substring(1) : strKeys + strMaxCodeKeys;
                     strValues = strValues.Length == 0 ? strMaxCodeValues.Substring(1) : strValues + strMaxCodeValues;
-                    v = dynFields.ContainsKey(IDField) ? v : intMaxCode + "";
+                    idValue = dynFields.ContainsKey(IDField) ? idValue : intMaxCode + "";
                 }
                 string sql = string.Format("insert into {0} ({1}) values ({2})", TableName, strKeys, strValues);
                 IList<DbParameter> dbParameters = DB.CreateDbParameter(dynFields, "");
@@ -150,7 +150,7 @@ namespace Velvetro.DataAccess.Common
                     TableName = TableName,
                     NewOrEdit=NewOrEdit,
                     IDField=IDField,
-                    IDValue=v,
+                    IDValue=idValue,
                     SortField = fields["SortField"],
                 };              
                 if (fields.ContainsKey("SortValue"))
@@ -177,7 +177,7 @@ namespace Velvetro.DataAccess.Common
                 }
                 AutoGenSort(sortModel);
             }
-            return v;
+            return idValue;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Velvetro.DataAccess.Common
             var sql_condition = "";
 
             IList<DbParameter> dbParameterList = new List<DbParameter>();
-            IList<DbParameter> dbParameterList2 = new List<DbParameter>();
+            IList<DbParameter> countParameterList = new List<DbParameter>();
             CheckSafe.Validate(selectFields);
             CheckSafe.Validate(orderFields);
 
@@ -29,7 +29,7 @@ namespace Velvetro.DataAccess.Common
             {
                 CheckFieldNames(dictCondition.Keys);
                 dbParameterList = DB.CreateDbParameter(dictCondition);
-                dbParameterList2 = DB.CreateDbParameter(dictCondition);
+                countParameterList = DB.CreateDbParameter(dictCondition);
 
                 foreach (var key in dictCondition.Keys)
                 {
@@ -42,7 +42,7 @@ namespace Velvetro.DataAccess.Common
             {
                 sql_condition += " and " + VelvetroConditionHelper.GetSimpleConditionSqlItem(ref simpleCondition, _ParameterPrefix);
                 dbParameterList.Add(DB.CreateDbParameter(simpleCondition.Field, simpleCondition.Value));
-                dbParameterList2.Add(DB.CreateDbParameter(simpleCondition.Field, simpleCondition.Value));
+                countParameterList.Add(DB.CreateDbParameter(simpleCondition.Field, simpleCondition.Value));
             }
 
             //处理查询中的TreeCondition条件
@@ -50,7 +50,7 @@ namespace Velvetro.DataAccess.Common
             {
                 sql_condition += " and " + VelvetroConditionHelper.GetSimpleConditionSqlItem(ref treeCondition, _ParameterPrefix);
                 dbParameterList.Add(DB.CreateDbParameter(treeCondition.Field, treeCondition.Value));
-                dbParameterList2.Add(DB.CreateDbParameter(treeCondition.Field, treeCondition.Value));
+                countParameterList.Add(DB.CreateDbParameter(treeCondition.Field, treeCondition.Value));
             }
 
             if (!string.IsNullOrEmpty(sql_condition))
@@ -80,9 +80,9 @@ namespace Velvetro.DataAccess.Common
 
                     var dataTable = DB.ExecuteDataTable(sb.ToString(), dbParameterList);
 
-                    var twoSql = "select count(1) from (" + sql + ")";
+                    var countSql = "select count(1) from (" + sql + ")";
 
-                    var total = DB.ExecuteScalar(twoSql, dbParameterList2) + "";
+                    var total = DB.ExecuteScalar(countSql, countParameterList) + "";
                     total = total == "" ? "0" : total;
 
                     dataTable.TableName = total;

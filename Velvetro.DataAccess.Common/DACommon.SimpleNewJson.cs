@@ -17,8 +17,8 @@ namespace Velvetro.DataAccess.Common
         {
             CheckSafe.Validate(data);
             dynamic d = JSSerialize.Deserialize<dynamic>(data);
-            string tabelName = "" + d["TableName"];
-            tabelName = GetTableName(tabelName);
+            string tableName = "" + d["TableName"];
+            tableName = GetTableName(tableName);
 
             dynamic fieldsObject = d["Fields"];
 
@@ -67,7 +67,7 @@ namespace Velvetro.DataAccess.Common
                     fieldsObject.Remove(vals[i]);
                 }
             }
-            string newId = SimpleNew(tabelName, fieldsObject, existField, codeField);
+            string newId = SimpleNew(tableName, fieldsObject, existField, codeField);
             // The ID held in the fields is returned; when the ID field was itself a MaxCodeFields
             // entry, its generated number is the ID.
             return fieldsObject.ContainsKey(key) ? "" + fieldsObject[key] : newId;

@@ -52,21 +52,21 @@ namespace Velvetro.DataAccess.Common
         public void New<T>(T model) where T : class,new()
         {
             String columns = "";
-            String paramss = "";
+            String paramNames = "";
             List<DbParameter> param = new List<DbParameter>();
             foreach(PropertyInfo pi in typeof(T).GetProperties())
             {
                 if(!string.IsNullOrEmpty(pi.GetValue(model,null)+""))
                 {
                     columns = columns + "," + pi.Name;
-                    paramss = paramss + "," + ParameterPrefix + pi.Name;
+                    paramNames = paramNames + "," + ParameterPrefix + pi.Name;
                     param.Add(DB.CreateDbParameter(pi.Name, pi.GetValue(model, null), ParameterDirection.Input));
                 }                
             }
 
             columns = columns.Substring(1);
-            paramss = paramss.Substring(1);
-            String sql = string.Format("insert into {0}({1}) values({2})", typeof(T).Name, columns, paramss);
+            paramNames = paramNames.Substring(1);
+            String sql = string.Format("insert into {0}({1}) values({2})", typeof(T).Name, columns, paramNames);
             DB.ExecuteNonQuery(sql, param, CommandType.Text);
 
         }
@@ -239,14 +239,14 @@ namespace Velvetro.DataAccess.Common
             String selectStatement = String.Format("select {0} from {1}", selectFields, tableName);
 
             string sqlWhere = "";
-            IList<DbParameter> paramters0 = new List<DbParameter>();
-            IList<DbParameter> paramters = new List<DbParameter>();
+            IList<DbParameter> queryParameters = new List<DbParameter>();
+            IList<DbParameter> countParameters = new List<DbParameter>();
             //处理字典条件
             if (dictCondition != null && dictCondition.Count > 0)
             {
                 DACommon.CheckFieldNames(dictCondition.Keys);
-                paramters0 = DB.CreateDbParameter(dictCondition, "");
-                paramters = DB.CreateDbParameter(dictCondition, "");
+                queryParameters = DB.CreateDbParameter(dictCondition, "");
+                countParameters = DB.CreateDbParameter(dictCondition, "");
                 foreach (String key in dictCondition.Keys)
                 {
                     sqlWhere = sqlWhere +" and " + String.Format("{0}={1}{0}",key, ParameterPrefix);                    
@@ -259,7 +259,7 @@ namespace Velvetro.DataAccess.Common
             {
 
 
-                var wsql = GetWithParameterSQL(listCondition,ref paramters0);
+                var wsql = GetWithParameterSQL(listCondition,ref queryParameters);
                 if (String.IsNullOrEmpty(sqlWhere))
                 {
                     sqlWhere = wsql;
@@ -268,9 +268,9 @@ namespace Velvetro.DataAccess.Common
                 {
                     sqlWhere = String.Format(sqlWhere + " and ({0})",wsql);
                 }
-                foreach(DbParameter dp in paramters0)
+                foreach(DbParameter dp in queryParameters)
                 {
-                    paramters.Add(DB.CreateDbParameter(dp.ParameterName, dp.Value, ParameterDirection.Input));
+                    countParameters.Add(DB.CreateDbParameter(dp.ParameterName, dp.Value, ParameterDirection.Input));
                 }
             }
 
@@ -296,12 +296,12 @@ namespace Velvetro.DataAccess.Common
                     pagingSql.Append("select * from (select T.*,RowNum  RN from ("+selectStatement);
                     pagingSql.Append(")T) where RN <=" + ParameterPrefix + "endIndex and RN>=" + ParameterPrefix + "startIndex");
                     
-                    paramters0.Add(DB.CreateDbParameter("startIndex", paging.startIndex+1, ParameterDirection.Input));
-                    paramters0.Add(DB.CreateDbParameter("endIndex", paging.startIndex + paging.pageSize, ParameterDirection.Input));
-                    DataTable dt = DB.ExecuteDataTable(pagingSql.ToString(), paramters0, CommandType.Text);
+                    queryParameters.Add(DB.CreateDbParameter("startIndex", paging.startIndex+1, ParameterDirection.Input));
+                    queryParameters.Add(DB.CreateDbParameter("endIndex", paging.startIndex + paging.pageSize, ParameterDirection.Input));
+                    DataTable dt = DB.ExecuteDataTable(pagingSql.ToString(), queryParameters, CommandType.Text);
 
                     var selectTotalCountSql = "select count(1) from (" + selectStatement + ")";
-                    string count = DB.ExecuteScalar(selectTotalCountSql, paramters, CommandType.Text) + "";
+                    string count = DB.ExecuteScalar(selectTotalCountSql, countParameters, CommandType.Text) + "";
                     count = count == "" ? "0" : count;
                     dt.TableName = count;
 
@@ -315,7 +315,7 @@ namespace Velvetro.DataAccess.Common
             }
             else
             {
-                return DB.ExecuteDataTable(selectStatement, paramters0, CommandType.Text);
+                return DB.ExecuteDataTable(selectStatement, queryParameters, CommandType.Text);
             }
         }
 
