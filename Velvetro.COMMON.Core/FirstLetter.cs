@@ -13,7 +13,6 @@ namespace Velvetro.COMMON.Core
         /// </summary>
         public static string GetFirstLetters(string str)
         {
-            char[] chars = str.ToCharArray();
             string result = "";
             foreach (char c in str)
             {
@@ -28,8 +27,7 @@ namespace Velvetro.COMMON.Core
         /// </summary>
         private static string GetSingleFirstLetter(string str)
         {
-            byte[] array = new byte[2];
-            array = System.Text.Encoding.GetEncoding("GB2312").GetBytes(str);
+            byte[] array = System.Text.Encoding.GetEncoding("GB2312").GetBytes(str);
             try
             {
                 int i = array[0] * 256 + array[1];

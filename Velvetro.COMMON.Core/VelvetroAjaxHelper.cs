@@ -51,7 +51,6 @@ namespace Velvetro.COMMON.Core
 
                 if (VelvetroPageNS == "NoPrefix")
                 {//如果指定了无命名空间
-                    classPrefix = context.Request["cn"];
                     assemblyPrefix = context.Request["mn"];
 
                     classPrefix = string.Format("{0}.{1}", context.Request["mn"], context.Request["cn"]);

@@ -28,7 +28,7 @@ namespace Velvetro.COMMON.Core {
 				list.Add(rootNode);
 				FillChildren(rootRow, rootNode, dt, mapping);//递归调用方法
 				// Leaf is set only after FillChildren, when the children count is final.
-				rootNode.leaf = rootNode.children.Count == 0 ? true : false;
+				rootNode.leaf = rootNode.children.Count == 0;
 			}//loop_end
 			return list;//返回树数据
 		}//method_end
@@ -70,7 +70,7 @@ namespace Velvetro.COMMON.Core {
 				// children holds TreeNodeStruct, so T is stored through its base type.
 				parentNode.children.Add(childNode);
 				FillChildren(childRow, childNode, dt, mapping);
-				childNode.leaf = childNode.children.Count == 0 ? true : false;
+				childNode.leaf = childNode.children.Count == 0;
 			}//loop_end
 		}//method_end
 	}//class_end

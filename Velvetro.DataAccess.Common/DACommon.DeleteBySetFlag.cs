@@ -56,7 +56,7 @@ namespace Velvetro.DataAccess.Common
             };
                 TransMultiPara Trans = new TransMultiPara();
                 Trans.ID = ++ID;
-                Trans.cmdText = sql.ToString();
+                Trans.cmdText = sql;
                 Trans.cmdParams = ps;
                 ls.Add(Trans);
             }

@@ -147,8 +147,7 @@ namespace Velvetro.DataAccess.Common
             var condition = "";
             foreach (var key in conditionHt.Keys)
             {
-                var temp = key;
-                condition += " and " + string.Format("{0}={1}{0}", temp, _ParameterPrefix);
+                condition += " and " + string.Format("{0}={1}{0}", key, _ParameterPrefix);
             }
 
             var strQuery = ht["Query"] + "";
@@ -158,8 +157,7 @@ namespace Velvetro.DataAccess.Common
             var query = "";
             foreach (var key in queryHt.Keys)
             {
-                var temp = key;
-                query += " and " + string.Format("{0} like {1}q_{0}", temp, _ParameterPrefix);
+                query += " and " + string.Format("{0} like {1}q_{0}", key, _ParameterPrefix);
             }
 
             var whereSql = " where 1=1 " + condition + query;

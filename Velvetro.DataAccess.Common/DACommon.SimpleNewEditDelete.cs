@@ -126,17 +126,14 @@ namespace Velvetro.DataAccess.Common
             string updateFieldNames = "", conditionFieldNames;
             foreach (var key in dictUpdateFields.Keys)
             {
-                var fieldName = key;
-
-                updateFieldNames += "," + string.Format("{0}={1}{0}", fieldName, this._ParameterPrefix);
+                updateFieldNames += "," + string.Format("{0}={1}{0}", key, this._ParameterPrefix);
             }
             updateFieldNames = updateFieldNames.Substring(1);
 
             conditionFieldNames = "";
             foreach (var key in dictConditionFields.Keys)
             {
-                var fieldName = key;
-                conditionFieldNames += " and " + string.Format("{0}={1}{0}", fieldName, this._ParameterPrefix);
+                conditionFieldNames += " and " + string.Format("{0}={1}{0}", key, this._ParameterPrefix);
             }
             conditionFieldNames = conditionFieldNames.Substring(4);
 
@@ -188,7 +185,7 @@ namespace Velvetro.DataAccess.Common
 
                 trio = new TransMultiPara();
                 trio.ID = ++index;
-                trio.cmdText = cmdText.ToString();
+                trio.cmdText = cmdText;
                 trio.cmdParams = cmdParams;
                 listTrio.Add(trio);
             }

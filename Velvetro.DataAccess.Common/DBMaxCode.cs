@@ -95,21 +95,21 @@ namespace Velvetro.DataAccess.Common
             // One caller at a time reads and advances the stored value, so no number is issued twice.
             lock (nextValueLock)
             {
-                string cmdText = string.Format("select {0} from {1} where {2}='{3}'", new object[] { this.ValueField, this.TableName, this.SignField, escapedValue });
+                string cmdText = string.Format("select {0} from {1} where {2}='{3}'", this.ValueField, this.TableName, this.SignField, escapedValue);
                 object currentValue = this.DB.ExecuteScalar(cmdText, null, CommandType.Text);
                 int result = 0;
                 // A null scalar is taken to mean the key has no row yet.
                 if (currentValue == null)
                 {
                     // The key's new row starts at the first number issued, Increase.
-                    cmdText = string.Format("insert into {0}({1},{2}) values('{3}',{4})", new object[] { this.TableName, this.SignField, this.ValueField, escapedValue, this.Increase });
+                    cmdText = string.Format("insert into {0}({1},{2}) values('{3}',{4})", this.TableName, this.SignField, this.ValueField, escapedValue, this.Increase);
                     this.DB.ExecuteNonQuery(cmdText, null, CommandType.Text);
                 }
                 else
                 {
                     // With 5 stored and Increase 1, the row becomes 6 and 6 is returned.
                     result = Convert.ToInt32(currentValue);
-                    cmdText = string.Format("update {0} set {1}={1}+{2} where {3}='{4}'", new object[] { this.TableName, this.ValueField, this.Increase, this.SignField, escapedValue });
+                    cmdText = string.Format("update {0} set {1}={1}+{2} where {3}='{4}'", this.TableName, this.ValueField, this.Increase, this.SignField, escapedValue);
                     this.DB.ExecuteNonQuery(cmdText, null, CommandType.Text);
                 }
                 return result + this.Increase;

@@ -414,9 +414,8 @@ namespace Velvetro.DataAccess.Common
             if (dict == null) { return null; }
 
             IList<DbParameter> arrayParameter = new List<DbParameter>();
-            // This local is named DBNull and hides System.DBNull inside this method; a null
-            // dictionary value is sent as System.DBNull.Value.
-            object DBNull = System.DBNull.Value;
+            // A null dictionary value is sent as DBNull.Value.
+            object dbNull = DBNull.Value;
             DbParameter dbParameter;
             foreach (string key in dict.Keys)
             {
@@ -424,7 +423,7 @@ namespace Velvetro.DataAccess.Common
                 dbParameter.ParameterName = addPrefix + key;
                 // With addPrefix "@" and key "Id" the parameter name becomes "@Id". A null dict
                 // returns null, which CreateDbCommand treats as no parameters.
-                dbParameter.Value = dict[key] == null ? DBNull : dict[key];
+                dbParameter.Value = dict[key] == null ? dbNull : dict[key];
                 dbParameter.Direction = ParameterDirection.Input;
                 arrayParameter.Add(dbParameter);
             }
