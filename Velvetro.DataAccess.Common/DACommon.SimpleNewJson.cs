@@ -42,17 +42,17 @@ namespace Velvetro.DataAccess.Common
             }
 
 
-            Dictionary<string, string> existField = null;
+            Dictionary<string, string> fnField = null;
             if (d.ContainsKey("FnFields"))
             {
                 // FnFields and MaxCodeFields are comma-separated names. Each named field is taken
                 // out of the column set and passed on separately. A repeated name makes
                 // Dictionary.Add throw.
                 string[] vals = ("" + d["FnFields"]).Split(',');
-                existField = new Dictionary<string, string>();
+                fnField = new Dictionary<string, string>();
                 for (int i = 0; i < vals.Length; i++)
                 {
-                    existField.Add(vals[i], fieldsObject[vals[i]] + "");
+                    fnField.Add(vals[i], fieldsObject[vals[i]] + "");
                     fieldsObject.Remove(vals[i]);
                 }
             }
@@ -67,11 +67,11 @@ namespace Velvetro.DataAccess.Common
                     fieldsObject.Remove(vals[i]);
                 }
             }
-            string newId = SimpleNew(tableName, fieldsObject, existField, codeField);
+            string newId = SimpleNew(tableName, fieldsObject, fnField, codeField);
             // The ID held in the fields is returned; when the ID field was itself a MaxCodeFields
             // entry, its generated number is the ID.
             return fieldsObject.ContainsKey(key) ? "" + fieldsObject[key] : newId;
-            #endregion
         }
+        #endregion
     }
 }
