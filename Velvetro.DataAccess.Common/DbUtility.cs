@@ -377,7 +377,7 @@ namespace Velvetro.DataAccess.Common
         {
             DbParameter dbParameter = providerFactory.CreateParameter();
             dbParameter.ParameterName = name;
-            // A null value is sent as a database NULL. The same holds in the overload below.
+            // A null value is sent as a database NULL; the other overloads build on this one.
             dbParameter.Value = value == null ? DBNull.Value : value;
             dbParameter.Direction = parameterDirection;
 
@@ -394,11 +394,8 @@ namespace Velvetro.DataAccess.Common
         /// <returns></returns>
         public DbParameter CreateDbParameter(string name, object value, DbType dbType, ParameterDirection parameterDirection = ParameterDirection.Input)
         {
-            DbParameter dbParameter = providerFactory.CreateParameter();
-            dbParameter.ParameterName = name;
-            dbParameter.Value = value == null ? DBNull.Value : value;
+            DbParameter dbParameter = CreateDbParameter(name, value, parameterDirection);
             dbParameter.DbType = dbType;
-            dbParameter.Direction = parameterDirection;
             return dbParameter;
         }
 
@@ -414,18 +411,11 @@ namespace Velvetro.DataAccess.Common
             if (dict == null) { return null; }
 
             IList<DbParameter> arrayParameter = new List<DbParameter>();
-            // A null dictionary value is sent as DBNull.Value.
-            object dbNull = DBNull.Value;
-            DbParameter dbParameter;
             foreach (string key in dict.Keys)
             {
-                dbParameter = providerFactory.CreateParameter();
-                dbParameter.ParameterName = addPrefix + key;
                 // With addPrefix "@" and key "Id" the parameter name becomes "@Id". A null dict
                 // returns null, which CreateDbCommand treats as no parameters.
-                dbParameter.Value = dict[key] == null ? dbNull : dict[key];
-                dbParameter.Direction = ParameterDirection.Input;
-                arrayParameter.Add(dbParameter);
+                arrayParameter.Add(CreateDbParameter(addPrefix + key, dict[key]));
             }
             return arrayParameter;
         }
