@@ -91,17 +91,7 @@ namespace Velvetro.COMMON.Core
         /// <returns>符合sql语句格式的ID相关字符串,如('001','002','003')</returns>
         public static string GetInFormatIDs(string[] listIDs, bool needParentheses = true)
         {
-            string strIDs = "\'";
-            foreach (string id in listIDs)
-            {
-                strIDs += EscapeSqlValue(id) + "\',\'";
-            }
-            strIDs = strIDs.Substring(0, Math.Max(strIDs.Length - 2, 0));
-            if (needParentheses)
-            {
-                strIDs = "(" + strIDs + ")";
-            }
-            return strIDs;
+            return GetInFormatIDs((IList<string>)listIDs, needParentheses);
         }
 
         /// <summary>

@@ -129,12 +129,7 @@ namespace Velvetro.COMMON.Core
 
         public static Dictionary<string, object> JsonToDictionary2(string json)
         {
-            Dictionary<string, object> dict = new Dictionary<string, object>();
-            if (!string.IsNullOrEmpty(json))
-            {
-                dict = JSSerialize.Deserialize<Dictionary<string, string>>(json).ToDictionary(p => p.Key, p => (object)p.Value);
-            }
-            return dict;
+            return JsonToDictionary(json).ToDictionary(p => p.Key, p => (object)p.Value);
         }
 
 
